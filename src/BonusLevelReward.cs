@@ -1,0 +1,9 @@
+[System.Serializable]
+public class BonusLevelReward
+{
+	public BoosterType booster;
+	/// <summary>
+	/// Booster count given on a bonus level's first clear.
+	/// </summary>
+	public int quantity = 5;
+}
