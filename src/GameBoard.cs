@@ -23,7 +23,8 @@ public class GameBoard : MonoBehaviour
         public List<GameObject> logs;
         public CloudsObstacle cloudsObstaclePrefab;
         public Seashell seashellPrefab;
-        public CrabObstacle crabObstaclePrefab;
+        public LaserObstacle crabObstaclePrefab;
+        public GameObject teethObstaclePrefab;
     }
 
     [SerializeField]
@@ -51,7 +52,7 @@ public class GameBoard : MonoBehaviour
     {
         public List<CustomCollider> obstacleColliders;
         /// <summary>
-        /// No code here fills this map; it is returned empty.
+        /// One tooth for each tooth pair of each path, keyed by the pair's opening edge.
         /// </summary>
         public Dictionary<PathObstacleData, GameObject> teethObstacleObjs;
     }
@@ -214,6 +215,16 @@ public class GameBoard : MonoBehaviour
                         log.GetComponentsInChildren<CustomCollider>(true)
                     );
                 }
+            }
+
+            // LevelPathDriver moves each tooth between its pair's two path positions.
+            foreach (var (openingEdge, _) in levelPath.teethObstacleEdgePairs)
+            {
+                var tooth = Instantiate(prefabs.teethObstaclePrefab, elementsParent);
+                teethObstacleObjs.Add(openingEdge, tooth);
+                obstacleColliders.AddRange(
+                    tooth.GetComponentsInChildren<CustomCollider>(true)
+                );
             }
         }
 

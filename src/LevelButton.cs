@@ -84,7 +84,7 @@ public class LevelButton : MonoBehaviour
                     Managers.MusicManager.PlayGameplayMusic();
                 });
             }, 
-                animated: true);
+                shouldShowCloseButton: true);
     }
 
     /// <summary>

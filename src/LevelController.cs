@@ -1,5 +1,4 @@
 using UnityEngine;
-using Managers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,7 +108,7 @@ public class LevelController : MonoBehaviour
 				{
 					isLevelInfoOverlayShown = true;
 					gameOverlay.DeactivateRaycastBlock();
-					NavigationManager.ShowLevelInfoOverlay(levelData, () => ResumeFromLevelInfo());
+					Managers.NavigationManager.ShowLevelInfoOverlay(levelData, () => ResumeFromLevelInfo());
 				});
     	}
     	else
@@ -166,16 +165,16 @@ public class LevelController : MonoBehaviour
 	public void GoToMenuFromPause()
 	{
 		gameOverlay.HidePauseMenu().InsertCallback(0.3f, () => {
-			MusicManager.PlayMenuMusic();
-			NavigationManager.NavigateToLevelSelect();
+			Managers.MusicManager.PlayMenuMusic();
+			Managers.NavigationManager.NavigateToLevelSelect();
 		});
 	}
 
 	public void GoToMenuFromSuccess()
 	{
 		gameOverlay.HideSuccessMenu().InsertCallback(0.3f, () => {
-			MusicManager.PlayMenuMusic();
-			NavigationManager.NavigateToLevelSelect();
+			Managers.MusicManager.PlayMenuMusic();
+			Managers.NavigationManager.NavigateToLevelSelect();
 		});
 	}
 
@@ -195,16 +194,16 @@ public class LevelController : MonoBehaviour
 	public void GoToMenuFromFailed()
 	{
 		gameOverlay.HideFailedMenu().InsertCallback(0.3f, () => {
-			MusicManager.PlayMenuMusic();
-			NavigationManager.NavigateToLevelSelect();
+			Managers.MusicManager.PlayMenuMusic();
+			Managers.NavigationManager.NavigateToLevelSelect();
 		});
 	}
 
 	public void GoToShopFromFailed()
 	{
 		gameOverlay.HideFailedMenu().InsertCallback(0.3f, () => {
-			MusicManager.PlayMenuMusic();
-			NavigationManager.NavigateToShop();
+			Managers.MusicManager.PlayMenuMusic();
+			Managers.NavigationManager.NavigateToShop();
 		});
 	}
 
@@ -247,7 +246,7 @@ public class LevelController : MonoBehaviour
 	
 	public void ResumeFromLevelInfo()
 	{
-		NavigationManager.HideLevelInfoOverlay().AppendCallback(() => {
+		Managers.NavigationManager.HideLevelInfoOverlay().AppendCallback(() => {
 			isLevelInfoOverlayShown = false;
 		});
 	}
@@ -284,7 +283,7 @@ public class LevelController : MonoBehaviour
 	{
 		gameOverlay.ShowPathBoosterEffect(pathBooster);
 		levelDriver?.UsePathBooster(pathBooster);
-		SoundManager.PlayPathBoosterClip(pathBooster);
+		Managers.SoundManager.PlayPathBoosterClip(pathBooster);
 	}
 	
 	void Update()
@@ -312,7 +311,7 @@ public class LevelController : MonoBehaviour
 	{
 		// For firing
 
-		if (ball.GetColor().type == BallColorType.Normal)
+		if (ball.GetColor().type == BallType.Normal)
 		{
 			// Only Normal colours are counted; usedColors is keyed by the normal colours alone.
 			levelProgressData.usedColors[ball.GetColor()]++;
@@ -332,7 +331,7 @@ public class LevelController : MonoBehaviour
 
 	public void FiredBallAddedEvent(BallDriver ball)
 	{
-		if (ball.GetColor().type == BallColorType.Normal)
+		if (ball.GetColor().type == BallType.Normal)
 		{
 			levelProgressData.usedColors[ball.GetColor()]++;
 		}
@@ -342,7 +341,7 @@ public class LevelController : MonoBehaviour
 
 	public void BallWillExplodeEvent(BallDriver ball, float multiplier)
 	{
-		if (ball.GetColor().type == BallColorType.Normal)
+		if (ball.GetColor().type == BallType.Normal)
 		{
 			levelProgressData.usedColors[ball.GetColor()]--;
 		}
@@ -390,7 +389,7 @@ public class LevelController : MonoBehaviour
 
 		gameOverlay.ActivateRaycastBlock();
 
-		SoundManager.PlayFailClip();
+		Managers.SoundManager.PlayFailClip();
 
 		DOTween.Sequence()
 			.AppendInterval(0.5f)
@@ -399,7 +398,7 @@ public class LevelController : MonoBehaviour
 				int score = levelProgressData.score;
 				// Integer division: 250 points pay 2 coins, anything under 100 pays none.
 				int coins = score / 100;
-				PlayerManager.coins.Value += coins;
+				Managers.PlayerManager.coins.Value += coins;
 				gameOverlay.ShowFailedMenu(score, coins);
 			});
 	}
@@ -424,7 +423,7 @@ public class LevelController : MonoBehaviour
 		{
 			LevelStarData levelStarData = levelData.stars[i];
 
-			if (levelStarData.condition == LevelStarCondition.AlwaysTrue)
+			if (levelStarData.condition == LevelStarCondition.CompleteLevel)
 			{
 				stars[i] = levelProgressData.levelCleared;
 			}
@@ -473,7 +472,7 @@ public class LevelController : MonoBehaviour
 		
 		Sequence sequence = DOTween.Sequence();
 
-		var stopEndingStarClip = SoundManager.PlayEndingStarsClip();
+		var stopEndingStarClip = Managers.SoundManager.PlayEndingStarsClip();
 
 		foreach (List<Vector2> segment in remainingPoints)
 		{
@@ -504,7 +503,7 @@ public class LevelController : MonoBehaviour
 					
 					if (scoreAcc >= 100)
 					{
-						gameOverlay.ShowScoreEffect(scoreAcc, screenPoint, isBonus: true);
+						gameOverlay.ShowScoreEffect(scoreAcc, screenPoint, immediate: true);
 						scoreAcc = 0;
 					}
 					
@@ -524,7 +523,7 @@ public class LevelController : MonoBehaviour
 			// Show menu
 
 			var stars = GetStars();
-			var levelStatus = PlayerManager.levelStatuses[levelData.index];
+			var levelStatus = Managers.PlayerManager.levelStatuses[levelData.index];
 			// Read before stars are saved, so the bonus reward is given only on the first clear.
 			bool showBonusReward = levelData.isBonusLevel && !levelStatus.GetStar(0);
 			for (int i = 0; i < stars.Count; i++)
@@ -537,32 +536,32 @@ public class LevelController : MonoBehaviour
 				}
 			}
 
-			LevelData nextLevel = LevelDataManager.GetLevel(levelData.index + 1);
+			LevelData nextLevel = Managers.LevelDataManager.GetLevel(levelData.index + 1);
 
 			if (nextLevel != null)
 			{
-				PlayerManager.levelStatuses[nextLevel.index].SetUnlocked();
+				Managers.PlayerManager.levelStatuses[nextLevel.index].SetUnlocked();
 				if (nextLevel.isBonusLevel)
 				{
 					// A bonus level also unlocks the one after it, so it can be skipped; this
 					// expects a status entry at that index.
-					PlayerManager.levelStatuses[nextLevel.index + 1].SetUnlocked();
+					Managers.PlayerManager.levelStatuses[nextLevel.index + 1].SetUnlocked();
 				}
 			}
 
 			int score = levelProgressData.score;
 			int coins = score / 100;
 
-			PlayerManager.coins.Value += coins;
+			Managers.PlayerManager.coins.Value += coins;
 
 			if (showBonusReward)
 			{
 				var bonusLevelReward = levelData.bonusLevelReward;
-				PlayerManager.boosterCounts[bonusLevelReward.booster].Value += bonusLevelReward.quantity;
+				Managers.PlayerManager.boosterCounts[bonusLevelReward.booster].Value += bonusLevelReward.quantity;
 			}
 
 			stopEndingStarClip();
-			SoundManager.PlaySuccessClip();
+			Managers.SoundManager.PlaySuccessClip();
 			
 			// Levels with index 79 and above show no next-level button.
 			bool hasNextLevelButton = levelData.index < 79;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Managers;
 using System;
 using System.Collections.Generic;
 
@@ -46,8 +45,8 @@ public class LevelData : ScriptableObject
 	[NonSerialized] private bool precomputed = false;
 
 	public string levelNumberText => isBonusLevel 
-		? $"{LocalizationManager.GetBONUSLEVEL()} {levelNumber}" 
-		: $"{LocalizationManager.GetLEVEL()} {levelNumber}";
+		? $"{Managers.LocalizationManager.GetBONUSLEVEL()} {levelNumber}" 
+		: $"{Managers.LocalizationManager.GetLEVEL()} {levelNumber}";
 
 	/// <summary>
 	/// Runs once unless force is set, so a second call keeps the first index and levelNumber.

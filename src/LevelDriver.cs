@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Managers;
 using UnityEngine;
 using static GameBoard;
 
@@ -322,7 +321,7 @@ public class LevelDriver
                         }
                         else 
                         {
-                            SoundManager.PlayObstacleHitClip();
+                            Managers.SoundManager.PlayObstacleHitClip();
                         }
                     };
                 }

@@ -135,7 +135,7 @@ public class LevelInfoOverlay : MonoBehaviour
                 starConditions[0].starImg.sprite = hasCompletedLevel ? starSprite : starEmptySprite;
                 starConditions[0].starImg.SetNativeSize();
 
-                starConditions[0].text.text = Managers.LocalizationManager.GetLevelStarCondition(new LevelStarData { condition = LevelStarCondition.ClearLevel });
+                starConditions[0].text.text = Managers.LocalizationManager.GetLevelStarCondition(new LevelStarData { condition = LevelStarCondition.CompleteLevel });
             }
 
             starConditions[1].obj.SetActive(false);

@@ -364,7 +364,7 @@ public class LocalizationManager : MonoBehaviour
     {
         switch (pathBooster)
         {
-            case PathBoosterType.Stop:
+            case PathBoosterType.Pause:
             {
                 if (lang == SystemLanguage.Spanish)
                     return "PAUSA";

@@ -287,7 +287,7 @@ public class Player : MonoBehaviour
     {
         var availableBallColors = LevelController.Instance.AvailableBallColors;
 
-        if (primaryBall != null && primaryBall.ballColor.type == BallType.Simple && !availableBallColors.Contains(primaryBall.ballColor))
+        if (primaryBall != null && primaryBall.ballColor.type == BallType.Normal && !availableBallColors.Contains(primaryBall.ballColor))
         {
             var newPrimaryBall = BallPool.Instance.Get();
             newPrimaryBall.Init(availableBallColors, primaryBall);
@@ -295,7 +295,7 @@ public class Player : MonoBehaviour
             primaryBall = newPrimaryBall;
         }
 
-        if (secondaryBall != null && secondaryBall.ballColor.type == BallType.Simple && !availableBallColors.Contains(secondaryBall.ballColor))
+        if (secondaryBall != null && secondaryBall.ballColor.type == BallType.Normal && !availableBallColors.Contains(secondaryBall.ballColor))
         {
             var newSecondaryBall = BallPool.Instance.Get();
             newSecondaryBall.Init(availableBallColors, secondaryBall);

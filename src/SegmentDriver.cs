@@ -1,4 +1,3 @@
-using Managers;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -103,7 +102,7 @@ public abstract class SegmentDriver
                     // insertion has finished.
                     ball.insertionProgress = 2f;
                     var color = ball.GetColor().type;
-                    if (color == BallType.ColorBall)
+                    if (color == BallType.Normal)
                         ball.ExplodeIntervalIfColorMatches(1);
                     else if (color == BallType.SpecialBooster)
                         ball.HandleColorAbilityBall();
@@ -717,7 +716,7 @@ public class LevelPathDriver
             insertedBall.PutBeforeBall(hitBall);
         }
         LevelController.Instance.FiredBallAddedEvent(insertedBall);
-        SoundManager.PlayObstacleHitClip();
+        Managers.SoundManager.PlayObstacleHitClip();
     }
     /// <summary>
     /// Cleared only after the start delay, once no segment follows the null head.

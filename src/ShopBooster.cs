@@ -2,7 +2,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static Managers;
 
 public class ShopBooster : MonoBehaviour
 {
@@ -15,15 +14,15 @@ public class ShopBooster : MonoBehaviour
 
     private void OnEnable()
     {
-        countText.text = PlayerManager.boosterCounts[booster].Value.ToString() + "x";
+        countText.text = Managers.PlayerManager.boosterCounts[booster].Value.ToString() + "x";
     }
 
     public void PurchaseBooster()
     {
         // Adds the pack quantity, for example 2 owned plus 3 gives "5x".
-        PlayerManager.boosterCounts[booster].Value += quantity;
-        countText.text = PlayerManager.boosterCounts[booster].Value.ToString() + "x";
-        SoundManager.PlayPurchaseBoosterClip();
+        Managers.PlayerManager.boosterCounts[booster].Value += quantity;
+        countText.text = Managers.PlayerManager.boosterCounts[booster].Value.ToString() + "x";
+        Managers.SoundManager.PlayPurchaseBoosterClip();
 
         // Kills without completing, so the icon scale is left as it was when the new pulse starts.
         iconTween?.Kill(false);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Managers;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -104,30 +103,30 @@ public class Tutorial : MonoBehaviour
 			step1GemRT.anchoredPosition = new Vector2(0, 1500);
 			step1GapObj.SetActive(true);
 			step1GapClicked = false;
-			step1Text.text = LocalizationManager.GetTAPTOMATCH();
+			step1Text.text = Managers.LocalizationManager.GetTAPTOMATCH();
 		}
 		else if (index == 1)
 		{
-			step2Text.text = LocalizationManager.GetWELLDONE();
+			step2Text.text = Managers.LocalizationManager.GetWELLDONE();
 			// Step 2 has no tap handler. It moves on to step 3 after 0.7 seconds.
 			DOTween.Sequence().AppendInterval(0.7f).Append(AnimateShowNextStep(1, 2));
 		}
 		else if (index == 2)
 		{
 			// The counter starts at "0/3". Step3HandleClick rewrites it after each tap.
-			step3Text.text = LocalizationManager.GetTAPTOCHANGECOLORS() + "\n0/3";
+			step3Text.text = Managers.LocalizationManager.GetTAPTOCHANGECOLORS() + "\n0/3";
 			step3Gem1.anchoredPosition = new Vector2(0,70f);
 			step3Gem2.anchoredPosition = new Vector2(0,-18.4f);
 			step3ClickCount = 0;
 
 		}else if (index == 3)
 		{
-			step4Text.text = LocalizationManager.GetTAPTOUSE();
+			step4Text.text = Managers.LocalizationManager.GetTAPTOUSE();
 			// The booster copy takes the original's world position with z forced to 0.
 			step4BoosterRT.position = step4OrigBoosterRT.position.WithZ(0);
 			foreach (var b in step4BoosterTexts)
 			{
-				b.text.text = LocalizationManager.GetBoosterDesc(b.booster);
+				b.text.text = Managers.LocalizationManager.GetBoosterDesc(b.booster);
 			}
 		}
 		
@@ -152,7 +151,7 @@ public class Tutorial : MonoBehaviour
 			.AppendCallback(() =>
 			{
 				step1GapObj.SetActive(false);
-				SoundManager.PlayMatch3Clip(1);
+				Managers.SoundManager.PlayMatch3Clip(1);
 				foreach (var ps in step1GemPSs)
 				{
 					ps.Emit(100);
@@ -171,9 +170,9 @@ public class Tutorial : MonoBehaviour
 		}
       	
 		step3ClickCount++;
-		step3Text.text = LocalizationManager.GetTAPTOCHANGECOLORS() + $"\n{step3ClickCount}/3";
+		step3Text.text = Managers.LocalizationManager.GetTAPTOCHANGECOLORS() + $"\n{step3ClickCount}/3";
 
-		SoundManager.PlayObstacleHitClip();
+		Managers.SoundManager.PlayObstacleHitClip();
 						
 		// Each gem's target is read now, so the two gems trade places on every tap.
 		step3Tween = DOTween.Sequence().Insert(0f,step3Gem1.DOAnchorPos(step3Gem2.anchoredPosition, 0.3f))

@@ -1,0 +1,7 @@
+public enum BoosterType
+{
+    Bomb,
+    ColorDestroyer,
+    Destroyer,
+    LightningBolt
+}

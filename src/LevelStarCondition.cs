@@ -1,0 +1,7 @@
+public enum LevelStarCondition
+{
+    CompleteLevel,
+    LongestCombo,
+    NumberOfCombos,
+    Score
+}

@@ -1,0 +1,5 @@
+public enum SolidObstacleType
+{
+    SOLID_OBSTACLE_TYPE_STONE,
+    SOLID_OBSTACLE_TYPE_STARFISH
+}
