@@ -108,7 +108,7 @@ public class LevelController : MonoBehaviour
 				{
 					isLevelInfoOverlayShown = true;
 					gameOverlay.DeactivateRaycastBlock();
-					Managers.NavigationManager.ShowLevelInfoOverlay(levelData, () => ResumeFromLevelInfo());
+					Managers.NavigationManager.ShowLevelInfoOverlay(levelData, () => ResumeFromLevelInfo(), false);
 				});
     	}
     	else
