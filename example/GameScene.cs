@@ -211,11 +211,15 @@ public partial class GameScene
         return sb.ToString();
     }
 
-    /// <summary>colour@x,y; [..] when hidden (underground or not yet on the path), * when exploding.</summary>
+    /// <summary>
+    /// colour@x,y, then (Slow), (Pause) or (Reverse) for a path booster; [..] when hidden (underground
+    /// or not yet on the path), * when exploding.
+    /// </summary>
     string Gem(BallDriver ball)
     {
         var p = ScreenPoint(ball.GetWorldPosition());
-        var text = $"{ball.GetColor().name}@{p.x},{p.y}{(ball.IsExploding ? "*" : "")}";
+        var booster = ball.pathBooster is { } b ? $"({b})" : "";
+        var text = $"{ball.GetColor().name}@{p.x},{p.y}{booster}{(ball.IsExploding ? "*" : "")}";
         return ball.GetIsUnderground() || !ball.Debug_GetBallObj().IsVisible ? $"[{text}]" : text;
     }
 

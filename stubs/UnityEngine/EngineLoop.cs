@@ -63,8 +63,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys every object at once (OnDisable, then OnDestroy, as on scene unload) and clears
-        /// the registry, Time, Input and Application.QuitRequested; PlayerPrefs reloads on next access.
+        /// Destroys every object at once (OnDisable, then OnDestroy, as on scene unload; assets such as
+        /// ScriptableObjects live on) and clears the registry, Time, Input and
+        /// Application.QuitRequested; PlayerPrefs reloads on next access.
         /// </summary>
         public static void Reset()
         {
@@ -81,7 +82,7 @@ namespace UnityEngine
             }
             finally
             {
-                foreach (var o in Object.registry)
+                foreach (var o in Object.registry.Where(o => o is not ScriptableObject))
                     o.destroyed = true;
                 Object.registry.Clear();
                 pendingDestroy.Clear();
