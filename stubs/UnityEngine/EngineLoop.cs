@@ -159,10 +159,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => frame.Contains(key);
 
-        public static bool GetKey(KeyCode key) => frame.Contains(key);
-
-        public static bool GetKeyUp(KeyCode key) => frame.Contains(key);
-
         internal static void BeginFrame()
         {
             (frame, pending) = (pending, frame);

@@ -50,7 +50,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
         public override void RemoveAllListeners() => listeners.Clear();
 

@@ -55,10 +55,6 @@ namespace UnityEngine
                 EngineLoop.pendingDestroy.Add(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
         public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
         {
             return registry.OfType<T>().Where(o => !o.destroyed && (includeInactive || o switch

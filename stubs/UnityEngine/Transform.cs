@@ -125,7 +125,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
 
-        public Transform GetChild(int index) => children[index];
 
         /// <summary>Over a snapshot, so children may be destroyed or moved while iterating.</summary>
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
@@ -152,12 +151,6 @@ namespace UnityEngine
         {
             get => m_SizeDelta;
             set => m_SizeDelta = value;
-        }
-
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set => m_Pivot = value;
         }
 
         public Rect rect => new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
