@@ -13,7 +13,7 @@ namespace DG.Tweening
     public enum LoopType { Restart }
 
     /// <summary>Every mode interpolates the euler angles literally (FastBeyond360 behaviour).</summary>
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { FastBeyond360 = 1 }
 
     public static class DOTween
     {

@@ -7,8 +7,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
     [Serializable]
     public abstract class UnityEventBase
     {
@@ -21,9 +19,6 @@ namespace UnityEngine.Events
         }
 
         [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-
-        /// <summary>Runtime listeners only, as in Unity.</summary>
-        public abstract void RemoveAllListeners();
 
         /// <summary>Calls the parameterless method by name on each live target.</summary>
         protected void InvokePersistentCalls()
@@ -49,9 +44,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-
-
-        public override void RemoveAllListeners() => listeners.Clear();
 
         /// <summary>The Inspector's wiring: call.Target must be a UnityEngine.Object.</summary>
         public void AddPersistentListener(UnityAction call)

@@ -10,10 +10,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfField = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, typeof(Transform), false)
         {
         }
@@ -80,9 +76,8 @@ namespace UnityEngine
             if (destroyed)
                 return null;
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (required != null && GetComponent(required) == null)
-                        AddComponent(required);
+                if (GetComponent(rc.m_Type0) == null)
+                    AddComponent(rc.m_Type0);
             var component = (Component)Activator.CreateInstance(componentType, true);
             Attach(component);
             (component as MonoBehaviour)?.Sync();

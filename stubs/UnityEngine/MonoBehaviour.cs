@@ -53,19 +53,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this)
-                routine.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in EngineLoop.coroutines)
-                if (c.owner == this && c.routine == routine)
-                    c.done = true;
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in EngineLoop.coroutines)

@@ -46,8 +46,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => base.GetHashCode();
 
-        public override string ToString() => $"{name} ({GetType().Name})";
-
         /// <summary>Deferred to the end of the frame.</summary>
         public static void Destroy(Object obj)
         {
@@ -64,12 +62,6 @@ namespace UnityEngine
                 _ => true
             })).ToArray();
         }
-
-        public static Object Instantiate(Object original) => Clone(original, null);
-
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent);
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
 

@@ -8,28 +8,16 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         const float nearClipPlane = 0.3f;
-        [SerializeField] bool m_Orthographic;
-        [SerializeField] float m_OrthographicSize = 5;
+        public bool orthographic;
+        public float orthographicSize = 5;
 
         /// <summary>The enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main =>
             registry.OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
 
-        public bool orthographic
-        {
-            get => m_Orthographic;
-            set => m_Orthographic = value;
-        }
-
-        public float orthographicSize
-        {
-            get => m_OrthographicSize;
-            set => m_OrthographicSize = value;
-        }
-
         public float aspect => (float)Screen.width / Screen.height;
 
-        Vector2 PixelsPerUnit => new Vector2(Screen.width / (2 * m_OrthographicSize * aspect), Screen.height / (2 * m_OrthographicSize));
+        Vector2 PixelsPerUnit => new Vector2(Screen.width / (2 * orthographicSize * aspect), Screen.height / (2 * orthographicSize));
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
@@ -86,13 +74,10 @@ namespace UnityEngine
 
         public int positionCount
         {
-            get => m_Positions.Length;
             set => Array.Resize(ref m_Positions, value);
         }
 
         public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-
-        public Vector3 GetPosition(int index) => m_Positions[index];
 
         /// <summary>Sets up to positionCount points; positionCount itself is not changed.</summary>
         public void SetPositions(Vector3[] positions) => Array.Copy(positions, m_Positions, Math.Min(positions.Length, m_Positions.Length));
@@ -137,18 +122,11 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         [SerializeField] float m_Alpha = 1;
-        [SerializeField] bool m_Interactable = true;
 
         public float alpha
         {
             get => m_Alpha;
             set => m_Alpha = Mathf.Clamp01(value);
-        }
-
-        public bool interactable
-        {
-            get => m_Interactable;
-            set => m_Interactable = value;
         }
     }
 
@@ -177,22 +155,14 @@ namespace UnityEngine
     {
         [SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
 
-        public GradientColorKey[] colorKeys
-        {
-            get => m_ColorKeys;
-            set => m_ColorKeys = value;
-        }
+        public GradientColorKey[] colorKeys => m_ColorKeys;
     }
 
     public class Collider2D : Behaviour
     {
         [SerializeField] Vector2 m_Offset;
 
-        public Vector2 offset
-        {
-            get => m_Offset;
-            set => m_Offset = value;
-        }
+        public Vector2 offset => m_Offset;
     }
 
     public class CircleCollider2D : Collider2D
@@ -210,8 +180,6 @@ namespace UnityEngine
     {
         /// <summary>Null when nothing was hit.</summary>
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Transform transform => collider ? collider.transform : null;
     }
 
     public static class Physics2D
@@ -234,7 +202,6 @@ namespace UnityEngine
                 {
                     best = along;
                     hit.collider = c;
-                    hit.point = ray.origin;
                 }
             }
             return hit;

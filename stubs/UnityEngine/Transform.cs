@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public Quaternion localRotation
         {
-            get => m_LocalRotation;
             set => m_LocalRotation = value;
         }
 
@@ -37,7 +36,6 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get => m_LocalRotation.eulerAngles;
             set => m_LocalRotation = Quaternion.Euler(value);
         }
 
@@ -62,12 +60,6 @@ namespace UnityEngine
         /// <summary>Product of the scales up the hierarchy (approximate under rotation, as in Unity).</summary>
         public Vector3 lossyScale => parentField is null ? m_LocalScale : Vector3.Scale(parentField.lossyScale, m_LocalScale);
 
-        public Vector3 right => rotation * Vector3.right;
-
-        public Vector3 up => rotation * Vector3.up;
-
-        public Vector3 forward => rotation * Vector3.forward;
-
         public Vector3 TransformPoint(Vector3 position)
         {
             var p = m_LocalRotation * Vector3.Scale(m_LocalScale, position) + m_LocalPosition;
@@ -86,13 +78,7 @@ namespace UnityEngine
 
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
-        public Transform parent
-        {
-            get => parentField;
-            set => SetParent(value);
-        }
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
+        public Transform parent => parentField;
 
         /// <summary>Activation changes that follow from the move call OnEnable/OnDisable.</summary>
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -124,7 +110,6 @@ namespace UnityEngine
         }
 
         public int childCount => children.Count;
-
 
         /// <summary>Over a snapshot, so children may be destroyed or moved while iterating.</summary>
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
