@@ -87,16 +87,20 @@ public class MenuJobsTests
         var scene = Scenes.Fresh();
         var levels = scene.PlayerManager.levelStatuses;
         var stars = new[] { new[] { 0, 1, 2 }, new[] { 0 }, new[] { 0, 2 } };
-        // Indexes 0 to 22 unlocked, all with stars but 19 (a bonus level).
-        for (int i = 0; i <= 22; i++)
+        // Indexes 0 to 42 unlocked, all with stars but 19 (a bonus level) and 42.
+        for (int i = 0; i <= 42; i++)
         {
             levels[i].SetUnlocked();
-            if (i != 19)
+            if (i != 19 && i != 42)
                 foreach (var star in stars[i % 3])
                     levels[i].SetStar(star, true);
         }
 
         Click(scene, "Play");
+        Assert.Equal("PageButtonSelected", Sprite("Page3"));
+        Assert.Equal(new[] { "LevelUnlocked 39", "LevelLocked" }, Page(scene).Skip(2).Take(2));
+
+        Click(scene, "Page1");
         var page = Page(scene);
         Assert.Equal("PageButtonSelected", Sprite("Page1"));
         Assert.Equal(20, page.Length);
@@ -107,8 +111,7 @@ public class MenuJobsTests
 
         Click(scene, "ScrollDown");
         Assert.Equal("PageButtonSelected", Sprite("Page2"));
-        Assert.Equal(new[] { "LevelUnlocked Star Star 19", "LevelUnlocked Star Star Star 20", "LevelUnlocked Star 21", "LevelLocked" },
-            Page(scene).Take(4));
+        Assert.Equal(new[] { "LevelUnlocked Star Star 19", "LevelUnlocked Star Star Star 20", "LevelUnlocked Star 21" }, Page(scene).Take(3));
         Click(scene, "ScrollUp");
         Click(scene, "ScrollUp");
         Assert.Equal("PageButtonSelected", Sprite("Page1"));

@@ -138,14 +138,17 @@ public class PlayJobsTests
         Assert.Equal("x0", scene.Text("BombCount").text);
         Assert.Equal("Bomb", scene.PrimaryBall.ballColor.name);
         Assert.True(button.alpha < 1);
-        // With none left the button does nothing.
-        scene.SoundSource.PlayedOneShots.Clear();
-        scene.Click("Bomb");
-        Assert.False(Played(scene, "UseBooster"));
 
         FireAt(scene, scene.Paths()[0].Last());
         scene.Run(1);
         Assert.Equal(1, button.alpha);
+        // With none left the button does nothing.
+        scene.SoundSource.PlayedOneShots.Clear();
+        Assert.True(scene.Click("Bomb"), scene.Message);
+        scene.Run(0.3f);
+        Assert.False(Played(scene, "UseBooster"));
+        Assert.NotEqual("Bomb", scene.PrimaryBall.ballColor.name);
+        Assert.Equal("x0", scene.Text("BombCount").text);
     }
 
     /// <summary>A child of the board element whose name starts so.</summary>
