@@ -3,6 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Scenes;
 
 /// <summary>Jobs 2 to 5: menu navigation, instructions, level select and level info.</summary>
 public class MenuJobsTests
@@ -15,14 +16,6 @@ public class MenuJobsTests
         scene.Key(KeyCode.Escape);
         scene.Run(1);
     }
-
-    static void Click(GameScene scene, string name, int n = 1)
-    {
-        Assert.True(scene.Click(name, n), scene.Message);
-        scene.Run(1);
-    }
-
-    static string Sprite(string image) => Object.FindObjectsOfType<Image>(true).First(i => i.name == image).sprite.name;
 
     /// <summary>A level button's visible sprites, then its number.</summary>
     static string Look(Button b) => string.Join(" ",

@@ -2,16 +2,11 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 /// <summary>The rules the menu, shop, settings and progress jobs rest on.</summary>
 public class ProgressAndTextRulesTests
 {
-    static void Click(GameScene scene, string name)
-    {
-        Assert.True(scene.Click(name), scene.Message);
-        scene.Run(1);
-    }
-
     [Fact]
     public void PlayerPrefReadsItsDefaultUntilSetAndSavesEachSetAtOnce()
     {

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in, the managers and DOTween are static: one scene at a time.
@@ -29,4 +31,14 @@ public static class Scenes
         scene.Run(1f);
         return scene;
     }
+
+    /// <summary>A touch on the Nth button of that name, which must land, then a second of frames.</summary>
+    public static void Click(GameScene scene, string name, int n = 1)
+    {
+        Assert.True(scene.Click(name, n), scene.Message);
+        scene.Run(1);
+    }
+
+    /// <summary>The sprite of the image of that name, shown or not.</summary>
+    public static string Sprite(string image) => UnityEngine.Object.FindObjectsOfType<Image>(true).First(i => i.name == image).sprite.name;
 }

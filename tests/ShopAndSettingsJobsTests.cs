@@ -1,19 +1,11 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static Scenes;
 
 /// <summary>Jobs 14 to 17: shop, settings, progress across a restart and the D key.</summary>
 public class ShopAndSettingsJobsTests
 {
-    static void Click(GameScene scene, string name)
-    {
-        Assert.True(scene.Click(name), scene.Message);
-        scene.Run(1);
-    }
-
-    static string Sprite(string image) => Object.FindObjectsOfType<Image>(true).First(i => i.name == image).sprite.name;
-
     static string CannonSkin(GameScene scene) => scene.Player.GetComponentInChildren<PlayerSprite>().GetComponent<SpriteRenderer>().sprite.name;
 
     static string[] Sounds(GameScene scene)
