@@ -269,13 +269,13 @@ public class BallDriver : SegmentElement
     }
     
     /// <summary>
-    /// The finalizer returns the Ball only if RemoveBall was never called.
+    /// The finalizer returns the Ball only if RemoveBall was never called, on the main thread.
     /// </summary>
     ~BallDriver()
     {
 		if (ballObj != null)
 		{
-			ballObj.Reclaim();
+			BallPool.RunOnMainThread(ballObj.Reclaim);
 		}
     }
 }

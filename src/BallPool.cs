@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -12,6 +14,20 @@ public class BallPool : MonoBehaviour
     [SerializeField] private Ball ballPrefab;
 
     private List<Ball> balls = new List<Ball>();
+
+    /// <summary>
+    /// Work handed over by finalizers, which run on the garbage collector's thread where engine
+    /// objects must not be touched; Update runs it on the main thread.
+    /// </summary>
+    private static readonly ConcurrentQueue<Action> mainThreadWork = new ConcurrentQueue<Action>();
+
+    public static void RunOnMainThread(Action work) => mainThreadWork.Enqueue(work);
+
+    private void Update()
+    {
+        while (mainThreadWork.TryDequeue(out var work))
+            work();
+    }
 
     private void Awake()
     {

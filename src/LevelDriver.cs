@@ -46,12 +46,13 @@ public class LevelDriver
 
     /// <summary>
     /// The finalizer runs on the garbage collector thread, where Unity objects should not be
-    /// touched; ReleaseResources nulls both collections so a second call does nothing.
+    /// touched, so ReleaseResources runs later on the main thread; it nulls both collections so a
+    /// second call does nothing.
     /// </summary>
     ~LevelDriver()
     {
         // Here to catch forgetting to call ReleaseResources
-        ReleaseResources();
+        BallPool.RunOnMainThread(ReleaseResources);
     }
 
     public void ReleaseResources()

@@ -74,10 +74,6 @@ public class MusicManager : MonoBehaviour
         if (audioSource.clip == clip)
             return;
         
-        // The music setting is read before the fade starts, so the completion handler uses that
-        // value even if the setting changes during the fade.
-        bool isMusicOn = Managers.PlayerManager.musicOn.Value;
-        
         audioSource
             .DOFade(0, 0.5f)
             .OnComplete(() =>
@@ -86,7 +82,8 @@ public class MusicManager : MonoBehaviour
                 // Volume goes straight back to the default with no fade-in, so the new clip starts
                 // at full level.
                 audioSource.volume = defaultVolume;
-                if (isMusicOn)
+                // The setting is read now, as it may have changed during the fade.
+                if (Managers.PlayerManager.musicOn.Value)
                 {
                     audioSource.Play();
                 }

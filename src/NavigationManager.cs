@@ -160,6 +160,9 @@ public class NavigationManager : MonoBehaviour
 
     public void HandleBackButton()
     {
+        // The raycast block marks a screen transition, which the back button waits out like a tap.
+        if (menuRaycastBlock.activeSelf) return;
+
         if (currentScreen == mainMenuScreen)
         {
             // On the main menu an open instructions overlay is closed first; back quits only when

@@ -44,9 +44,10 @@ public class Player : MonoBehaviour
     {
         StopAllCoroutines();
 
+        // The laser goes first: its completion reloads, and that reload is completed next.
+        laserTween?.Kill(true);
         reloadTween?.Kill(true);
         switchBallsTween?.Kill(true);
-        laserTween?.Kill(true);
 
         if (primaryBall != null)
         {

@@ -550,7 +550,7 @@ public class LevelPathDriver
             {
                 // When the last segment was merged away, walk back to the nearest live segment and
                 // then forward to the live tail.
-                while (lastUpdatedSegment.previousSegment?.IsRemoved == true)
+                while (lastUpdatedSegment?.IsRemoved == true)
                     lastUpdatedSegment = lastUpdatedSegment.previousSegment;
                 if (lastUpdatedSegment != null && !lastUpdatedSegment.IsRemoved)
                     while (lastUpdatedSegment.nextSegment?.IsRemoved == false)

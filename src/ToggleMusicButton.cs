@@ -15,6 +15,8 @@ public class ToggleMusicButton : MonoBehaviour
 
     private void OnEnable()
     {
+        // Removing before adding keeps one subscription however often the button is enabled.
+        Managers.PlayerManager.musicOn.OnChanged -= ResetUI;
         Managers.PlayerManager.musicOn.OnChanged += ResetUI;
         // Show the current state on enable.
         ResetUI();

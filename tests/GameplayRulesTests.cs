@@ -47,6 +47,10 @@ public class GameplayRulesTests
         Assert.True(collider.CollidesWithStadium(new Vector2(1.2f, 0), Vector2.up, 5, 0.8f, out var cap));
         Assert.Equal(2 - Mathf.Sqrt(0.12f), cap.scalarPos, 4);
         Assert.False(collider.CollidesWithStadium(new Vector2(-3, 2.5f), Vector2.right, 10, 0.8f, out _));
+        // Placed off its parent's origin, the edge moves by that offset once.
+        edge.transform.localPosition = new Vector3(0, 1, 0);
+        Assert.True(collider.CollidesWithStadium(Vector2.zero, Vector2.up, 5, 0.8f, out var moved));
+        Assert.Equal(2.6f, moved.scalarPos, 4);
     }
 
     [Fact]
@@ -195,5 +199,11 @@ public class GameplayRulesTests
         scene.Tap(cannon.x, cannon.y + 600);
         Assert.Equal(gems.Where(g => Mathf.Abs(g.GetPosition().x) < 0.9f), gems.Where(g => g.IsExploding));
         Assert.InRange(gems.Count(g => g.IsExploding), 2, 3);
+
+        // A reset while the beam still shows leaves the cannon loading afresh.
+        scene.LevelController.ResetLevel(false);
+        scene.Run(2);
+        Assert.NotNull(scene.PrimaryBall);
+        Assert.NotNull(scene.SecondaryBall);
     }
 }

@@ -31,6 +31,9 @@ public class MenuJobsTests
         scene.Click("Play");
         scene.Run(0.15f);
         Assert.InRange(Object.FindObjectsOfType<CanvasGroup>(true).First(c => c.name == "MainMenuScreen").alpha, 0.01f, 0.99f);
+        // The back key waits out the fade, as taps do.
+        scene.Key(KeyCode.Escape);
+        Assert.False(Application.QuitRequested);
         scene.Run(1);
         Assert.Equal("Back,ScrollUp", Showing(scene));
 
