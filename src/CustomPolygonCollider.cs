@@ -48,7 +48,7 @@ public class CustomPolygonCollider : CustomCollider {
 
     private void OnDrawGizmos() {
         foreach (var lineSegment in lineSegments) {
-            Gizmos.DrawLine(transform.TransformPoint((Vector3)lineSegment.start), transform.TransformPoint((Vector3)lineSegment.end));
+            Gizmos.DrawLine(transform.TransformPoint(lineSegment.start), transform.TransformPoint(lineSegment.end));
         }
     }
 
@@ -83,8 +83,8 @@ public class CustomPolygonCollider : CustomCollider {
     /// </summary>
     bool CheckLineSegment(Vector2 origin, Vector2 direction, float length, float width, LineSegment lineSegment, out Hit hit) {
         Transform targetSpace = GameController.Instance.gameScaler;
-        Vector2 worldStart = targetSpace.InverseTransformPoint(transform.TransformPoint((Vector3)lineSegment.start));
-        Vector2 worldEnd = targetSpace.InverseTransformPoint(transform.TransformPoint((Vector3)lineSegment.end));
+        Vector2 worldStart = targetSpace.InverseTransformPoint(transform.TransformPoint(lineSegment.start));
+        Vector2 worldEnd = targetSpace.InverseTransformPoint(transform.TransformPoint(lineSegment.end));
         Vector2 worldLineDir = targetSpace.InverseTransformDirection(transform.TransformDirection(lineSegment.direction));
 
         if (CheckLine(origin, direction, length, width, worldStart, worldLineDir, lineSegment.length, out hit)) {

@@ -24,7 +24,7 @@ public class GameController : MonoBehaviour
 
     private void Start()
     {
-        float widthOverHeight = (float)Screen.width / (float)Screen.height;
+        float widthOverHeight = (float)Screen.width / Screen.height;
         // Ratio against a 9:16 portrait baseline; a 3:4 screen gives 0.75/0.5625 ≈ 1.33, so the
         // background widens by that factor.
         float aspectRatioMultiplier = (widthOverHeight / (9f / 16f));
@@ -40,7 +40,7 @@ public class GameController : MonoBehaviour
         // Screens narrower than 9:16 shrink the board proportionally; wider ones cap at 0.95, e.g.
         // 9:19.5 gives about 0.877.
         float gameScale = Mathf.Min(
-            ((float)Screen.width / (float)Screen.height) / (9f / 16f) * 0.95f,
+            ((float)Screen.width / Screen.height) / (9f / 16f) * 0.95f,
             0.95f
         );
         gameScaler.localScale = new Vector3(

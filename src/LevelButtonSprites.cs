@@ -22,7 +22,7 @@ public class LevelButtonSprites : ScriptableObject
     /// <summary>
     /// Starts with one entry per BoosterType so the inspector only needs sprites filled in.
     /// </summary>
-    [SerializeField] private List<LevelButtonBoosterSprites> boostersArr = ((BoosterType[])Enum.GetValues(typeof(BoosterType)))
+    [SerializeField] private List<LevelButtonBoosterSprites> boostersArr = Enum.GetValues(typeof(BoosterType))
         .Cast<BoosterType>()
         .Select(b => new LevelButtonBoosterSprites() { booster = b })
         .ToList();

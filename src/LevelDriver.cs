@@ -366,10 +366,10 @@ public class LevelDriver
             {
                 var p = ball.GetPosition();
                 // Test if p - o is in the same direction as d
-                if (Vector2.Dot(p - (Vector2)ray.origin, (Vector2)ray.direction) < 0) continue;
+                if (Vector2.Dot(p - (Vector2)ray.origin, ray.direction) < 0) continue;
                 // Test if p is < r from the line l(x) = o + td
 
-                var radiusTest = Vector3.Cross(ray.direction, (Vector3)p - (Vector3)ray.origin).magnitude;
+                var radiusTest = Vector3.Cross(ray.direction, (Vector3)p - ray.origin).magnitude;
 
                 if (radiusTest < Ball.Width * 0.5f + 0.5f)
                 {

@@ -37,8 +37,8 @@ public class LevelSelectPage : MonoBehaviour
         
         Vector2 totalSize = rectTransform.rect.size;
         Vector2 size = (levelButtonPrefab.transform as RectTransform).rect.size;
-        float scaleFactorX = totalSize.x / (float)columnCount / size.x;
-        float scaleFactorY = totalSize.y / (float)rowCount / size.y;
+        float scaleFactorX = totalSize.x / columnCount / size.x;
+        float scaleFactorY = totalSize.y / rowCount / size.y;
         // Uses the smaller factor so every button fits in both directions while keeping its aspect
         // ratio.
         float scaleFactor = Mathf.Min(scaleFactorX, scaleFactorY);

@@ -269,7 +269,7 @@ public class Player : MonoBehaviour
             return;
         }
 
-        var firedBallData = new FiredBallData{ball = primaryBall, direction = (Vector2)rotator.TransformDirection(Vector3.up)};
+        var firedBallData = new FiredBallData{ball = primaryBall, direction = rotator.TransformDirection(Vector3.up)};
         // The receiver takes the ball before the primary reference is cleared below.
         OnBallFired?.Invoke(firedBallData);
         if (primaryBall.ballColor.type == BallType.Booster)

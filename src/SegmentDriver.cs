@@ -261,7 +261,7 @@ public class PushingSegmentDriver : SegmentDriver
     }
     private void CreateNewBall(float pathPosition = 0)
     {
-        var newBall = new BallDriver(pathPosition, (Ball)null);
+        var newBall = new BallDriver(pathPosition, null);
         newBall.PutAfterElement(firstElement);
         LevelController.Instance.BallCreatedEvent(newBall, levelPath.index);
     }
