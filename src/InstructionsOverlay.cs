@@ -41,8 +41,7 @@ public class InstructionsOverlay : MonoBehaviour
         contentObj.gameObject.SetActive(true);
         backButtonImage.color = backButtonImage.color.WithAlpha(0);
 
-        var locManager = Managers.LocalizationManager;
-        instructionsText.text = locManager.GetInstructions();
+        instructionsText.text = Managers.LocalizationManager.GetInstructions();
 
         DOTween
             .Sequence()

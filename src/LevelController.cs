@@ -482,14 +482,13 @@ public class LevelController : MonoBehaviour
 			int scoreAcc = 0;
 			foreach (Vector2 point in segment)
 			{
-				Vector2 boundPoint = point;
 				sequence.InsertCallback(tweenT, () =>
 				{
 					// Each remaining point adds 20, and the popup shows after every 5 points
 					// (100).
 					const int addedScore = 20;
 
-					Vector3 screenPoint = GameController.Instance.gameScaler.TransformPoint(boundPoint);
+					Vector3 screenPoint = GameController.Instance.gameScaler.TransformPoint(point);
 					var emitParams = new ParticleSystem.EmitParams
 					{
 						position = screenPoint,

@@ -248,11 +248,6 @@ public class LevelDriver
                     {
                         earliestCollisionPosition = hit.scalarPos;
 
-                        // Locals are copied before the lambdas capture them, so each lambda keeps
-                        // the hit ball from its own iteration.
-                        FiredBallData capturedFiredBall = firedBall;
-                        BallDriver capturedOther = other;
-
                         BallColor ballColor = firedBall.ball.ballColor;
                         if (ballColor.type == BallType.Booster
                         &&  BallColors.i.GetBoosterByBallColor(ballColor) == BoosterType.Destroyer)
@@ -261,7 +256,7 @@ public class LevelDriver
 
                             explodeAction = () =>
                             {
-                                HandleDestroyerBooster(capturedFiredBall, capturedOther);
+                                HandleDestroyerBooster(firedBall, other);
                             };
                         }
                         else if (ballColor.type == BallType.Booster
@@ -271,7 +266,7 @@ public class LevelDriver
 
                             explodeAction = () =>
                             {
-                                HandleColorDestroyerBooster(capturedFiredBall, capturedOther);
+                                HandleColorDestroyerBooster(firedBall, other);
                             };
                         }
                         else if (ballColor.type == BallType.Booster
@@ -281,7 +276,7 @@ public class LevelDriver
 
                             explodeAction = () =>
                             {
-                                HandleBombBooster(capturedFiredBall, capturedOther);
+                                HandleBombBooster(firedBall, other);
                             };
                         }
                         else
@@ -290,7 +285,7 @@ public class LevelDriver
 
                             explodeAction = () =>
                             {
-                                levelPath.InsertFiredBall(capturedFiredBall, capturedOther);
+                                levelPath.InsertFiredBall(firedBall, other);
                             };
                         }
                     }

@@ -80,8 +80,7 @@ public class LevelInfoOverlay : MonoBehaviour
         // by the slide.
         s.Append(fadeObj.DOFade(0.78f, 0.2f));
 
-        var tween2 = contentObj.DOAnchorPos(finalPosition.anchoredPosition, 0.7f).SetEase(Ease.OutBack);
-        s.Insert(0, tween2);
+        s.Insert(0, contentObj.DOAnchorPos(finalPosition.anchoredPosition, 0.7f).SetEase(Ease.OutBack));
 
         return s;
     }
@@ -100,12 +99,10 @@ public class LevelInfoOverlay : MonoBehaviour
             }
         });
 
-        var tween1 = contentObj.DOAnchorPos(startPosition.anchoredPosition, 0.7f).SetEase(Ease.InBack);
-        s.Append(tween1);
+        s.Append(contentObj.DOAnchorPos(startPosition.anchoredPosition, 0.7f).SetEase(Ease.InBack));
 
-        var tween2 = fadeObj.DOFade(0f, 0.2f);
         // The fade starts at 0.5 seconds, so it ends at 0.7, together with the slide.
-        s.Insert(0.5f, tween2);
+        s.Insert(0.5f, fadeObj.DOFade(0f, 0.2f));
 
         return s;
     }
