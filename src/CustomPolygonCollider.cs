@@ -83,20 +83,20 @@ public class CustomPolygonCollider : CustomCollider {
     /// </summary>
     bool CheckLineSegment(Vector2 origin, Vector2 direction, float length, float width, LineSegment lineSegment, out Hit hit) {
         Transform targetSpace = GameController.Instance.gameScaler;
-        Vector2 worldStart = targetSpace.InverseTransformPoint(transform.TransformPoint(lineSegment.start));
-        Vector2 worldEnd = targetSpace.InverseTransformPoint(transform.TransformPoint(lineSegment.end));
-        Vector2 worldLineDir = targetSpace.InverseTransformDirection(transform.TransformDirection(lineSegment.direction));
+        Vector2 startInTargetSpace = targetSpace.InverseTransformPoint(transform.TransformPoint(lineSegment.start));
+        Vector2 endInTargetSpace = targetSpace.InverseTransformPoint(transform.TransformPoint(lineSegment.end));
+        Vector2 lineDirInTargetSpace = targetSpace.InverseTransformDirection(transform.TransformDirection(lineSegment.direction));
 
-        if (CheckLine(origin, direction, length, width, worldStart, worldLineDir, lineSegment.length, out hit)) {
+        if (CheckLine(origin, direction, length, width, startInTargetSpace, lineDirInTargetSpace, lineSegment.length, out hit)) {
             return true;
         } else {
             // If the flat side of the stadium misses, the edge endpoints are tested as circles of
             // radius width/2. The start point is tested first and wins, even if the end point
             // would be hit earlier.
-            if (CollidesLineSegmentWithCircle(origin, direction, length, worldStart, width / 2f, out hit)) {
+            if (CollidesLineSegmentWithCircle(origin, direction, length, startInTargetSpace, width / 2f, out hit)) {
                 return true;
             }
-            if (CollidesLineSegmentWithCircle(origin, direction, length, worldEnd, width / 2f, out hit)) {
+            if (CollidesLineSegmentWithCircle(origin, direction, length, endInTargetSpace, width / 2f, out hit)) {
                 return true;
             }
         }

@@ -71,12 +71,12 @@ public class GameOverlay : MonoBehaviour {
     /// </summary>
     public bool IsRaycastBlockActive => raycastBlockObj.activeSelf;
 
-    public Sequence ShowSuccessMenu(int? stars, BonusLevelReward bonusReward, int score, int diamonds, bool showNextButton = true) {
+    public Sequence ShowSuccessMenu(int? stars, BonusLevelReward bonusReward, int score, int coins, bool showNextButton = true) {
         return DOTween.Sequence()
             .AppendCallback(() => {
                 successMenu.gameObject.SetActive(true);
             })
-            .Append(successMenu.AnimateShow(stars, bonusReward, score, diamonds, showNextButton));
+            .Append(successMenu.AnimateShow(stars, bonusReward, score, coins, showNextButton));
     }
 
     public Sequence HideSuccessMenu() {
@@ -86,12 +86,12 @@ public class GameOverlay : MonoBehaviour {
             });
     }
 
-    public Sequence ShowFailedMenu(int score, int diamonds) {
+    public Sequence ShowFailedMenu(int score, int coins) {
         return DOTween.Sequence()
             .AppendCallback(() => {
                 failedMenu.gameObject.SetActive(true);
             })
-            .Append(failedMenu.AnimateShow(score, diamonds));
+            .Append(failedMenu.AnimateShow(score, coins));
     }
 
     public Sequence HideFailedMenu() {
