@@ -121,15 +121,15 @@ public class Player : MonoBehaviour
 
     public void HandlePointerDown(BaseEventData eventData)
     {
-        if (eventData is PointerEventData _eventData)
+        if (eventData is PointerEventData pointerEventData)
         {
             // A press on the player itself swaps the balls instead of firing.
-            var hit = Physics2D.GetRayIntersection(cam.ScreenPointToRay(_eventData.position));
+            var hit = Physics2D.GetRayIntersection(cam.ScreenPointToRay(pointerEventData.position));
             if (hit.collider != null && hit.collider.GetComponent<Player>())
                 SwitchBalls();
             else
             {
-                TurnToPoint(_eventData.position);
+                TurnToPoint(pointerEventData.position);
                 Fire();
             }
         }
@@ -137,9 +137,9 @@ public class Player : MonoBehaviour
 
     public void HandleDrag(BaseEventData eventData)
     {
-        if (eventData is PointerEventData _eventData)
+        if (eventData is PointerEventData pointerEventData)
         {
-            TurnToPoint(_eventData.position);
+            TurnToPoint(pointerEventData.position);
         }
     }
 
@@ -158,15 +158,15 @@ public class Player : MonoBehaviour
     /// </summary>
     private void TurnToAngle(float angle)
     {
-        var previousBallRotatorLocalPosition = primaryBall == null ? (Vector3?)null : rotator.InverseTransformPoint(primaryBall.WorldPosition);
-        var nextBallRotatorLocalPosition = secondaryBall == null ? (Vector3?)null : rotator.InverseTransformPoint(secondaryBall.WorldPosition);
+        var primaryBallRotatorLocalPosition = primaryBall == null ? (Vector3?)null : rotator.InverseTransformPoint(primaryBall.WorldPosition);
+        var secondaryBallRotatorLocalPosition = secondaryBall == null ? (Vector3?)null : rotator.InverseTransformPoint(secondaryBall.WorldPosition);
 
         rotator.localRotation = Quaternion.Euler(0, 0, angle);
 
-        if (previousBallRotatorLocalPosition.HasValue)
-            primaryBall.WorldPosition = rotator.TransformPoint(previousBallRotatorLocalPosition.Value);
-        if (nextBallRotatorLocalPosition.HasValue)
-            secondaryBall.WorldPosition = rotator.TransformPoint(nextBallRotatorLocalPosition.Value);
+        if (primaryBallRotatorLocalPosition.HasValue)
+            primaryBall.WorldPosition = rotator.TransformPoint(primaryBallRotatorLocalPosition.Value);
+        if (secondaryBallRotatorLocalPosition.HasValue)
+            secondaryBall.WorldPosition = rotator.TransformPoint(secondaryBallRotatorLocalPosition.Value);
     }
 
     private void CreateSecondaryBall(bool useOnlyAvailableColors = true)
