@@ -234,11 +234,11 @@ public class BallDriver : SegmentElement
 		{
 			ballColor = leftBall.GetColor();
 			// Grows the run only to the left; the right side below is handled the same way.
-			while (leftmostBall.previous is BallDriver leftBall_ 
-				&& leftBall_.GetColor() == leftBall.GetColor()
+			while (leftmostBall.previous is BallDriver furtherLeftBall 
+				&& furtherLeftBall.GetColor() == leftBall.GetColor()
 			)
 			{
-				leftmostBall = leftBall_;
+				leftmostBall = furtherLeftBall;
 			}
 		}
 
@@ -248,10 +248,10 @@ public class BallDriver : SegmentElement
 		{
 			// The left colour wins; the right is used only when there is no left neighbour.
 			if (ballColor == null) ballColor = rightBall.GetColor();
-			while (rightmostBall.next is BallDriver rightBall_
-				&& rightBall_.GetColor() == rightBall.GetColor())
+			while (rightmostBall.next is BallDriver furtherRightBall
+				&& furtherRightBall.GetColor() == rightBall.GetColor())
 			{
-				rightmostBall = rightBall_;
+				rightmostBall = furtherRightBall;
 			}
 		}
 		

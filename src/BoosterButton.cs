@@ -48,7 +48,7 @@ public class BoosterButton : MonoBehaviour {
                 StartBlinking();
             }
 
-            Managers.SoundManager.PlayUseBosterClip();
+            Managers.SoundManager.PlayUseBoosterClip();
         }
     }
 

@@ -184,7 +184,7 @@ public class GameBoard : MonoBehaviour
                     )
                         (startPointData, endPointData) = linePartsEnumerator.Current;
 
-                    var val = Mathf.InverseLerp(
+                    var lineProgress = Mathf.InverseLerp(
                         startPointData.pathPosition,
                         endPointData.pathPosition,
                         o.pathPosition
@@ -192,7 +192,7 @@ public class GameBoard : MonoBehaviour
                     var worldPoint = Vector2.Lerp(
                         startPointData.position,
                         endPointData.position,
-                        val
+                        lineProgress
                     );
 
                     // logId, like stone and starfish ids, is 1-based into its prefab list.

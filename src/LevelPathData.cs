@@ -43,7 +43,7 @@ public class LevelPathData
 		
 		PathObstacleData leftTeethEdge = null;
 
-		int toi = 0;
+		int obstacleIndex = 0;
 		for (int i = 0; i < linePoints.Count; i++)
 		{
 			if (i == 0)
@@ -55,9 +55,9 @@ public class LevelPathData
 				float dist = Vector2.Distance(linePoints[i-1].position, linePoints[i].position);
 				linePoints[i].pathPosition = linePoints[i-1].pathPosition + dist;
 
-				if (toi < pathObstacles.Count)
+				if (obstacleIndex < pathObstacles.Count)
 				{
-					PathObstacleData obstacleData = pathObstacles[toi];
+					PathObstacleData obstacleData = pathObstacles[obstacleIndex];
 
 					if (obstacleData.pointAfterIndex == i)
 					{
@@ -80,7 +80,7 @@ public class LevelPathData
 							}
 						}
 
-						toi++;
+						obstacleIndex++;
 					}
 				}
 			}

@@ -92,7 +92,7 @@ public class Seashell : MonoBehaviour
     public void HandleBoosterHit()
     {
         Managers.SoundManager.PlayObstacleHitClip();
-        Managers.SoundManager.PlayUseBosterClip();
+        Managers.SoundManager.PlayUseBoosterClip();
         LevelController.Instance.UseBooster(booster);
         SetUIClosed();
         // A hit restarts the full closed period.

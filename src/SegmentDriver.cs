@@ -412,13 +412,13 @@ public class ReverseSegmentDriver : SegmentDriver
             {
                 foreach (var ball in previousSegment.GetBalls())
                     ball.pathPosition -= overlap;
-                var tmpFB = FirstBall;
+                var firstBallBeforeMerge = FirstBall;
                 FirstBall.previous = previousSegment.LastBall;
                 previousSegment.LastBall.next = FirstBall;
                 previousSegment.FirstBall.previous = firstElement;
                 firstElement.next = previousSegment.FirstBall;
                 previousSegment.RemoveSegment();
-                if (tmpFB.ExplodeIntervalIfColorMatches(comboLength))
+                if (firstBallBeforeMerge.ExplodeIntervalIfColorMatches(comboLength))
                 {
                     LevelController.Instance.ComboEvent(comboLength);
                     hasCausedExplosion = true;

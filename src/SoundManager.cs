@@ -36,7 +36,7 @@ public class SoundManager : MonoBehaviour
     public void PlaySuccessClip() => PlayClip(successClip, 1);
     public void PlayFireClip() => PlayClip(fireClip, .3f);
     public void PlayObstacleHitClip() => PlayClip(obstacleHitClip, 1);
-    public void PlayUseBosterClip() => PlayClip(useBoosterClip, 1);
+    public void PlayUseBoosterClip() => PlayClip(useBoosterClip, 1);
 
     public void PlayPathBoosterClip(PathBoosterType pb)
     {
