@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static TinyLevels;
 
-/// <summary>The rules the play and level-end jobs rest on.</summary>
+/// <summary>The rules that play and the level end rest on.</summary>
 public class GameplayRulesTests
 {
     [Fact]

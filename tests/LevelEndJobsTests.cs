@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TinyLevels;
 
-/// <summary>Jobs 10 to 13: level cleared, level failed, pause and the tutorial.</summary>
+/// <summary>Level cleared, level failed, pause and the tutorial.</summary>
 public class LevelEndJobsTests
 {
     static int Number(GameScene scene, string text) => int.Parse(scene.Text(text).text.Trim('+').Replace(" ", ""));

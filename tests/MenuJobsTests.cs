@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Scenes;
 
-/// <summary>Jobs 2 to 5: menu navigation, instructions, level select and level info.</summary>
+/// <summary>Menu navigation, instructions, level select and level info.</summary>
 public class MenuJobsTests
 {
     /// <summary>The first two reachable buttons, which tell the screens apart.</summary>

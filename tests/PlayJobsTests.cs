@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TinyLevels;
 
-/// <summary>Jobs 6 to 9 (play, path boosters, boosters, obstacles) and issue 4's tooth.</summary>
+/// <summary>Play, path boosters, boosters, obstacles and the moving tooth.</summary>
 public class PlayJobsTests
 {
     static bool Active(string name) =>

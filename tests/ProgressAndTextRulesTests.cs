@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Scenes;
 
-/// <summary>The rules the menu, shop, settings and progress jobs rest on.</summary>
+/// <summary>The rules that the menus, shop, settings and progress rest on.</summary>
 public class ProgressAndTextRulesTests
 {
     [Fact]

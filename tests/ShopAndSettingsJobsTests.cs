@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Scenes;
 
-/// <summary>Jobs 14 to 17: shop, settings, progress across a restart and the D key.</summary>
+/// <summary>Shop, settings, progress across a restart and the D key.</summary>
 public class ShopAndSettingsJobsTests
 {
     static string CannonSkin(GameScene scene) => scene.Player.GetComponentInChildren<PlayerSprite>().GetComponent<SpriteRenderer>().sprite.name;
